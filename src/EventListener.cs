@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 
+public delegate void Event_CallBack(object sender);
 public class EventArg : EventArgs
 {
     public string ArgName;
