@@ -203,7 +203,7 @@ public class scr_Shop : MonoBehaviour
             // a later reply does not rewire buttons that are already built.
             if (isRebirthAdReady)
             {
-                shopButton[i].transform.Find("Button").GetComponent<Button>().onClick.AddListener(delegate { OpenAdContinue(); tempSelectIndex = t; });
+                shopButton[i].transform.Find("Button").GetComponent<Button>().onClick.AddListener(delegate { tempSelectIndex = t; OpenAdContinue(); });
             }
 
             if (!isRebirthAdReady)

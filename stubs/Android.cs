@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine's Java bridge (not Unity itself) and for the game's Android activity,
 // a device host that can't be had here. The activity answers nothing by itself: Call records the
-// method and its arguments, Call<T> answers what the host set for that method, else default(T).
+// method and its arguments, Call<T> answers what the host set for that method (a value, or a
+// function of the arguments), else default(T).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -24,7 +24,8 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args)
         {
             Call(methodName, args);
-            return answers.TryGetValue(methodName, out object answer) ? (T)answer : default(T);
+            if (!answers.TryGetValue(methodName, out object answer)) return default(T);
+            return answer is Func<object[], object> byArgs ? (T)byArgs(args) : (T)answer;
         }
     }
 

@@ -84,6 +84,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
+        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -357,7 +358,7 @@ namespace UnityEngine
             catch (TargetInvocationException ex) { Report(ex.InnerException); }
         }
 
-        static void Report(Exception ex)
+        public static void Report(Exception ex)
         {
             errors.Add(ex);
             Console.WriteLine(ex.GetType().Name + ": " + ex.Message + "\n" + ex.StackTrace);
@@ -413,7 +414,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (engine || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly)
+                    if (engine || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly)
                         f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
