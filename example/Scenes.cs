@@ -65,7 +65,7 @@ public static class Scenes
         Obj("Body", player.transform).AddComponent<MeshRenderer>().material = Blank<Material>(0);
         p.staub_par = Obj("Particles", player.transform).AddComponent<ParticleSystem>().transform;
         GameObject vacuum = Obj("Staubsauger");
-        vacuum.AddComponent<SphereCollider>().isTrigger = true;
+        vacuum.AddComponent<SphereCollider>();
         vacuum.AddComponent<scr_Staubsauger>();
         p.tr_targetStaubsauger = vacuum.transform;
         p.mat_perfect = star;
@@ -197,7 +197,7 @@ public static class Scenes
         road.transform.localScale = new Vector3(30, 50, 20);
         road.AddComponent<MeshRenderer>();
         GameObject cupObj = Obj("Cup", stage.transform);
-        cupObj.AddComponent<BoxCollider>().isTrigger = true;
+        cupObj.AddComponent<BoxCollider>();
         scr_Cup cup = cupObj.AddComponent<scr_Cup>();
         cup.tr_L = Obj("L", cupObj.transform).transform;
         cup.tr_R = Obj("R", cupObj.transform).transform;
@@ -206,7 +206,7 @@ public static class Scenes
         cup.tr_R.gameObject.AddComponent<MeshRenderer>();
         GameObject stop = Obj("Stop", stage.transform);
         stop.tag = "Stop";
-        stop.AddComponent<BoxCollider>().isTrigger = true;
+        stop.AddComponent<BoxCollider>();
         Obj("Edge", Obj("Ramp", Obj("Bridge", stage.transform).transform).transform);
         return Engine.Asset(stage);
     }
@@ -230,7 +230,7 @@ public static class Scenes
             enemy.tag = "Enemy";
             enemy.transform.localPosition = new Vector3(0, 0, 10 * i);
             enemy.AddComponent<MeshFilter>();
-            enemy.AddComponent<BoxCollider>().isTrigger = true;
+            enemy.AddComponent<BoxCollider>();
         }
         scr_wall wall = set.transform.Find("Enemy1").gameObject.AddComponent<scr_wall>();
         wall.ps = Obj("Burst", wall.transform).AddComponent<ParticleSystem>();

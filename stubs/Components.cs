@@ -6,10 +6,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { LinuxEditor, WindowsEditor, OSXEditor, IPhonePlayer, Android }
-    public enum KeyCode { None, Escape, Space, Return }
-    public enum CollisionDetectionMode { Discrete, Continuous }
-    public enum RigidbodyInterpolation { None, Interpolate }
+    public enum RuntimePlatform { LinuxEditor, IPhonePlayer, Android }
+    public enum KeyCode { None, Escape }
+    public enum CollisionDetectionMode { Discrete }
+    public enum RigidbodyInterpolation { None }
 
     public static class Application
     {
@@ -22,12 +22,11 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.WriteLine(message); }
     }
 
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time;
+        public static float deltaTime;
         public static float timeScale = 1;
     }
 
@@ -100,11 +99,7 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { textures[name] = value; }
     }
 
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-        public Material material;
-    }
+    public class Renderer : Component { public Material material; }
     public class MeshRenderer : Renderer { }
     public class MeshFilter : Component { public Mesh mesh; }
 
@@ -148,7 +143,7 @@ namespace UnityEngine
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
     }
 
-    public class Collider : Component { public bool enabled = true; public bool isTrigger; }
+    public class Collider : Component { public bool enabled = true; }
     public class BoxCollider : Collider { }
     public class SphereCollider : Collider { }
 

@@ -27,7 +27,7 @@ namespace UnityEngine
         public override string ToString() { return name; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
-        public static void Destroy(Object obj) { if (obj) Engine.pendingDestroy.Add(obj as GameObject ?? obj); }
+        public static void Destroy(Object obj) { if (obj) Engine.pendingDestroy.Add(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -85,11 +85,10 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        /// <summary>Here and in the active children.</summary>
+        public T[] GetComponentsInChildren<T>()
         {
-            return Engine.Tree(this).Where(g => includeInactive || g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<T>()).ToArray();
+            return Engine.Tree(this).Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
         }
 
         /// <summary>Calls the named method on every MonoBehaviour here, as the host delivers contacts and native callbacks.</summary>
@@ -107,7 +106,7 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -144,14 +143,6 @@ namespace UnityEngine
             if (Engine.Step(c)) Engine.coroutines.Add(c);
             return c;
         }
-    }
-
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -215,9 +206,7 @@ namespace UnityEngine
         /// <summary>One frame: Start, FixedUpdate, the rigidbodies' motion, Update, LateUpdate, coroutines, destroys, then a scene load asked for.</summary>
         public static void Frame(float dt)
         {
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
-            Time.time += Time.deltaTime;
             foreach (MonoBehaviour b in Live()) if (!b.started) Run(b, null);
             foreach (MonoBehaviour b in Live()) Run(b, "FixedUpdate");
             foreach (GameObject go in ActiveObjects())
@@ -254,7 +243,6 @@ namespace UnityEngine
 
         internal static bool Step(Coroutine c)
         {
-            if (c.waitFor is WaitForSeconds w && (w.seconds -= Time.deltaTime) > 0) return true;
             if (c.waitFor is IEnumerator e && e.MoveNext()) return true;
             bool more;
             try { more = c.routine.MoveNext(); }
@@ -283,7 +271,6 @@ namespace UnityEngine
 
         internal static void Activate(MonoBehaviour b)
         {
-            if (b.gameObject.asset || b.gameObject.transform.root.gameObject.asset) return;
             if (!b.awoken)
             {
                 b.awoken = true;
@@ -409,8 +396,9 @@ namespace UnityEngine
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            for (Type t = from.GetType(); t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
             {
+                if (t == typeof(MonoBehaviour)) continue;
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

@@ -51,7 +51,6 @@ namespace UnityEngine
         }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
@@ -93,31 +92,6 @@ namespace UnityEngine
         {
             double h = degrees * Mathf.Deg2Rad / 2, s = Math.Sin(h);
             return new Quaternion((float)(ax * s), (float)(ay * s), (float)(az * s), (float)Math.Cos(h));
-        }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double sx = Math.Max(-1, Math.Min(1, 2 * (w * x - y * z)));
-                double ex = Math.Asin(sx), ey, ez;
-                if (Math.Abs(sx) < 0.9999)
-                {
-                    ey = Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
-                    ez = Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
-                }
-                else
-                {
-                    ey = Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
-                    ez = 0;
-                }
-                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
-            }
-        }
-        static float Degrees(double radians)
-        {
-            float d = (float)(radians * Mathf.Rad2Deg) % 360;
-            return d < 0 ? d + 360 : d;
         }
 
         public static Quaternion LookRotation(Vector3 forward)
@@ -169,7 +143,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white { get { return new Color(1, 1, 1); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-        public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 
         public static Color HSVToRGB(float H, float S, float V)
         {
@@ -195,11 +168,6 @@ namespace UnityEngine
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
-        }
     }
 
     public static class Random

@@ -14,7 +14,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public override Transform transform { get { return this; } }
-        public Transform parent { get { return parentValue; } set { SetParent(value); } }
+        public Transform parent { get { return parentValue; } }
         public Transform root { get { return parentValue == null ? this : parentValue.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
@@ -48,8 +48,7 @@ namespace UnityEngine
             set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
         }
 
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { set { localRotation = Quaternion.Euler(value); } }
 
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)

@@ -30,7 +30,6 @@ namespace UnityEngine.Events
         /// <summary>The host: a listener wired as in the editor.</summary>
         public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
         public void AddListener(UnityAction call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction call) { runtime.Remove(call); }
         public void Invoke()
         {
             foreach (UnityAction call in persistent.Concat(runtime).ToList()) call();
@@ -53,7 +52,7 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; private set; }
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
