@@ -218,6 +218,7 @@ public static class Scenes
         for (int i = 0; i < 20; i++)
         {
             GameObject ball = Obj("Ball", set.transform);
+            ball.tag = "Ball";
             ball.transform.localPosition = new Vector3(i % 4 * 4 - 6, 0, 30 + i / 4 * 10);
             ball.AddComponent<Rigidbody>();
             ball.AddComponent<MeshFilter>();
