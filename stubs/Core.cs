@@ -198,7 +198,6 @@ namespace UnityEngine
             building = true;
             try { scenes[buildIndex](); }
             finally { building = false; }
-            SceneManagement.SceneManager.activeIndex = buildIndex;
             Notify(roots.ToList().SelectMany(Tree).ToList());
             FlushDestroys();
         }
@@ -297,12 +296,6 @@ namespace UnityEngine
                 Object o = pendingDestroy[0];
                 pendingDestroy.RemoveAt(0);
                 if (o is GameObject go) DestroyNow(go);
-                else if (o is Component c && c)
-                {
-                    if (c is MonoBehaviour b) Deactivate(b);
-                    c.gameObject.components.Remove(c);
-                    c.destroyed = true;
-                }
             }
         }
 
@@ -311,11 +304,7 @@ namespace UnityEngine
             if (!go) return;
             List<GameObject> tree = Tree(go).ToList();
             foreach (GameObject g in tree)
-                foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
-                {
-                    Deactivate(b);
-                    if (b.awoken) Call(b, "OnDestroy");
-                }
+                foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList()) Deactivate(b);
             if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
             roots.Remove(go);
             foreach (GameObject g in tree)

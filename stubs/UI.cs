@@ -64,7 +64,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        internal static int activeIndex;
         /// <summary>Loads at the end of the current frame, as Unity does.</summary>
         public static void LoadScene(int sceneBuildIndex) { Engine.pendingScene = sceneBuildIndex; }
     }

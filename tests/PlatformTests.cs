@@ -183,18 +183,21 @@ public class PlatformTests : Play
         }
         activity.answers["GetIconURL"] = (Func<object[], object>)(a => new Uri(Path.Combine(dir, "icon" + a[0] + ".png")).AbsoluteUri);
         IconManager icons = IconManager.Instance;
-        FieldInfo isInit = typeof(IconManager).GetField("isInit", BindingFlags.NonPublic | BindingFlags.Instance);
-        isInit.SetValue(icons, false);
-        typeof(IconManager).GetField("m_iconIndexUnused", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(icons, new List<int>());
+        //as on a fresh install: nothing shown yet, an empty pool
+        Action fresh = () =>
+        {
+            typeof(IconManager).GetField("isInit", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(icons, false);
+            typeof(IconManager).GetField("m_iconIndexUnused", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(icons, new List<int>());
+        };
 
+        fresh();
         activity.answers["GetIconCount"] = 6;
         icons.OpenIcons();
         Do("click Icon01");
         Assert.Contains("未使用的Icon元素为空", log.ToString());
         Assert.Equal(1, Get<Image>("Icon01").sprite.texture.width);
 
-        isInit.SetValue(icons, false);
-        typeof(IconManager).GetField("m_iconIndexUnused", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(icons, new List<int>());
+        fresh();
         activity.answers["GetIconCount"] = 8;
         icons.OpenIcons();
         Do("frames 1");
