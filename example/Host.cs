@@ -64,7 +64,8 @@ public static class Host
                     Click(w[1]);
                     break;
                 case "touch":
-                    Touch(w[1], w[2], w.Length > 3 ? int.Parse(w[3]) : 1);
+                case "stay":
+                    Touch(w[0] == "touch" ? "OnTriggerEnter" : "OnTriggerStay", w[1], w[2], w.Length > 3 ? int.Parse(w[3]) : 1);
                     break;
                 case "look":
                     Look();
@@ -124,8 +125,8 @@ public static class Host
         }
     }
 
-    //the host's physics: A nearest the camera gets OnTriggerEnter from the n Bs nearest it
-    static void Touch (string a, string b, int n)
+    //the host's physics: A nearest the camera gets the contact message from the n Bs nearest it
+    static void Touch (string message, string a, string b, int n)
     {
         Vector3 cam = Camera.main.transform.position;
         var all = Engine.ActiveObjects();
@@ -139,7 +140,7 @@ public static class Host
             .OrderBy(g => Vector3.Distance(g.transform.position, target.transform.position)).Take(n).ToList();
         foreach (GameObject other in others)
         {
-            target.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
+            target.SendMessage(message, other.GetComponent<Collider>());
         }
     }
 

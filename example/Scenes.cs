@@ -42,9 +42,7 @@ public static class Scenes
         {
             Btn("Icon0" + i, i <= 4 ? bottom : top, null);
         }
-        GameObject sounds = Obj("Sounds");
-        sounds.AddComponent<AudioSource>();
-        Art(sounds.AddComponent<scr_Sounds>());
+        scr_Sounds sounds = Sounds();
         Material star = Blank<Material>(0);
         Obj("StarMaterial").AddComponent<scr_Material>().mat_starPlayer = star;
 
@@ -160,6 +158,10 @@ public static class Scenes
         Scr_PP pp = Ui("PrivacyPanel", null).AddComponent<Scr_PP>();
         Btn("Accept", pp.transform, pp.Accept);
         Btn("PrivacyPolicy", pp.transform, pp.PrivacyPolicy);
+
+        Click(canvas, sounds.Button);
+        Click(shopRoot, sounds.Button, "Left", "Right");
+        Click(pp.gameObject, sounds.Button);
     }
 
     static void Map ()
@@ -176,6 +178,27 @@ public static class Scenes
         map.but_Buy = Btn("Buy", canvas, map.Buy);
         map.videoBtn = Btn("Video", canvas, map.OpenAdContinue).gameObject;
         Btn("Back", canvas, map.Back);
+        scr_Sounds sounds = Sounds();
+        map.but_Buy.onClick.AddPersistentListener(sounds.BuyButton);
+        Click(canvas.gameObject, sounds.Button, "Buy");
+    }
+
+    static scr_Sounds Sounds ()
+    {
+        GameObject sounds = Obj("Sounds");
+        sounds.AddComponent<AudioSource>();
+        scr_Sounds s = sounds.AddComponent<scr_Sounds>();
+        Art(s);
+        return s;
+    }
+
+    //the click sound on the buttons under root, but those that play a sound of their own
+    static void Click (GameObject root, UnityAction sound, params string[] own)
+    {
+        foreach (Button button in Engine.Tree(root).Select(g => g.GetComponent<Button>()).Where(b => b && !own.Contains(b.name)))
+        {
+            button.onClick.AddPersistentListener(sound);
+        }
     }
 
     //Prefabs

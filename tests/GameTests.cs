@@ -71,6 +71,8 @@ public class GameTests : Play
         Do("tap 360", "release", "frames 200", "touch Player Stop");
         Assert.False(scr_Player.bl_move);
         Assert.False(scr_Player.box.enabled);
+        Do("stay Player Ball 3");
+        Assert.Equal(3, Engine.ActiveObjects().Count(g => g.name == "Ball" && g.GetComponent<Rigidbody>().velocity == new Vector3(0, 5, 62)));
         Do("touch Cup Ball 20", "touch Cup Ball 20");
         Assert.Equal(20, scr_Game.i_score);
         Do("frames 150");

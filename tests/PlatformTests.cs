@@ -248,7 +248,7 @@ public class PlatformTests : Play
     [Fact]
     public void J16_SoundsPlayByName ()
     {
-        Start();
+        Start(gems: 30);
         SoundManager_IXBEDOR manager = SoundManager_IXBEDOR._soundManager;
         AudioSource bgm = manager.sounds_IXBEDOR[0].source;
         Assert.True(bgm.isPlaying);
@@ -257,10 +257,10 @@ public class PlatformTests : Play
         Assert.False(bgm.isPlaying);
         manager.play("BGM");
         Assert.True(bgm.isPlaying);
-        scr_Sounds sounds = Get<scr_Sounds>("Sounds");
-        sounds.Button();
-        sounds.BuyButton();
-        Assert.Equal(new[] { scr_Sounds.ac_but, scr_Sounds.ac_unlock }, Get<AudioSource>("Sounds").oneShots);
+        Do("click Vibrate");
+        Assert.Equal(new[] { scr_Sounds.ac_but }, Get<AudioSource>("Sounds").oneShots);
+        Do("click Map", "frames 1", "click Buy");
+        Assert.Equal(new[] { scr_Sounds.ac_unlock }, Get<AudioSource>("Sounds").oneShots);
     }
 
     [Fact]
@@ -307,6 +307,9 @@ public class PlatformTests : Play
         Do("touch Staubsauger Ball");
         Assert.Equal(15, ball.velocity.magnitude, 3);
         Assert.Equal(0, ball.velocity.y);
+        ball.velocity = Vector3.zero;
+        Do("stay Staubsauger Ball");
+        Assert.Equal(15, ball.velocity.magnitude, 3);
 
         scr_Material.bl_staranim = true;
         Color before = scr_Material.mat_starplayer.color;
