@@ -1,7 +1,7 @@
 /*
  * The example host: Unity's part for the game's scripts on the engine stand-in. It sets the save
- * folder, builds scene 0, and turns each typed line into the player's input, then runs a frame
- * (1/60 s). "frames N" runs N frames; the end of input ends the run.
+ * folder, builds scene 0 and runs its first frame, then turns each typed line into the player's
+ * input, then runs a frame (1/60 s). "frames N" runs N frames; the end of input ends the run.
  */
 using System;
 using System.IO;
@@ -30,6 +30,7 @@ public static class Host
         Application.persistentDataPath = dataPath;
         Scenes.Register();
         Engine.LoadScene(0);
+        Frames(1);
     }
 
     public static void Command (string line)

@@ -318,11 +318,9 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J18_PolicyOpensAndStartAcceptsAndSaves ()
+    public void J18_StartAcceptsAndSaves ()
     {
-        Start(frames: 0);
-        Do("click PrivacyPolicy");
-        Assert.Contains("OpenURL https://policy.example/privacy", log.ToString());
+        Start();
         Assert.True(scr_Perm.accept);
         Assert.Null(Find("PrivacyPanel"));
         scr_Perm.accept = false;

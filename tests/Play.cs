@@ -18,7 +18,7 @@ public abstract class Play : IDisposable
     protected StringWriter log = new StringWriter();
     protected static AndroidJavaObject activity = AndroidJavaObject.activity;
 
-    protected void Start (int level = 0, int gems = 0, RuntimePlatform platform = RuntimePlatform.LinuxEditor, int frames = 2)
+    protected void Start (int level = 0, int gems = 0, RuntimePlatform platform = RuntimePlatform.LinuxEditor)
     {
         Console.SetOut(log);
         Engine.errors.Clear();
@@ -42,7 +42,7 @@ public abstract class Play : IDisposable
         scr_Shop.skins = new List<int>();
         scr_Shop.i_selectedSkin = 0;
         Host.Start(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
-        Do("frames " + frames);
+        Do("frames 2");
     }
 
     protected static void Do (params string[] lines)
