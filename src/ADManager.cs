@@ -86,7 +86,7 @@ public class ADManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new ADManager();
+                _instance = new GameObject("ADManager").AddComponent<ADManager>();
             }
 
             return _instance;

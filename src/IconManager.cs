@@ -2,9 +2,10 @@
  * Shows up to six promoted game icons in a persistent UI prefab on Android, using the count and
  * image URLs supplied by AndroidManager. Start looks up the buttons under the bottomIcons and
  * topIcons children. OpenIcons then shows rows according to the icon count and, on its first call
- * with at least four icons, fills buttons 1 to 6 with indices 0 to 5. Each button remembers the
- * index it shows; a click reports that index to the native side and swaps in a random index from
- * the unused pool, returning the clicked one to the pool. Off Android both rows stay hidden.
+ * with at least two icons, fills buttons 1 to 6 with indices 0 to 5, starting at the top row's
+ * buttons 5 and 6 when there are fewer than four. Each button remembers the index it shows; a
+ * click reports that index to the native side and swaps in a random index from the unused pool,
+ * returning the clicked one to the pool. Off Android both rows stay hidden.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -44,7 +45,7 @@ public class IconManager : MonoBehaviour
     private int iconCount = 0;
     /// <summary>
     /// Index shown by each button; the defaults 0 to 5 match the first assignment made by
-    /// initIconImage.
+    /// initIconImage with four or more icons.
     /// </summary>
     private int m_clickID01 = 0;
     private int m_clickID02 = 1;
@@ -126,14 +127,16 @@ public class IconManager : MonoBehaviour
     private void initIconImage()
     {
         // Example with iconCount = 8: the pool first holds 0..7, buttons 1..6 get indices 0..5,
-        // and the pool ends as {6, 7}.
+        // and the pool ends as {6, 7}. With two or three icons only the top row shows, so buttons
+        // 5 and 6 get indices 0 and 1, and buttons 1 to 4 the rest.
+        int first = iconCount < 4 ? 4 : 0;
         for (int i = 0; i < iconCount; i++)
         {
             m_iconIndexUnused.Add(i);
         }
         for (int i = 0; i < designIconCount; i++)
         {
-            SetSprite(i + 1, i);
+            SetSprite((i + first) % designIconCount + 1, i);
             m_iconIndexUnused.Remove(i);
         }
     }
@@ -175,9 +178,9 @@ public class IconManager : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
         {
             iconCount = AndroidManager.GetIconCount();
-            // Initialisation waits for at least four icons; a smaller count only affects
-            // visibility.
-            if (!isInit && iconCount >= 4)
+            // Initialisation waits for at least two icons, the fewest that show a row; a smaller
+            // count only affects visibility.
+            if (!isInit && iconCount >= 2)
             {
                 initIconImage();
                 isInit = true;

@@ -38,6 +38,7 @@ public class SoundManager_IXBEDOR : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(gameObject);

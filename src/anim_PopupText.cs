@@ -49,6 +49,9 @@ public class anim_PopupText : MonoBehaviour
 	void OnEnable()
 	{
 		bl_up = true;
+		bl_stay = false;
+		bl_down = false;
+		delta = 0f;
 		transform.localScale = Vector3.zero;
 	}
 }

@@ -400,6 +400,7 @@ public class scr_Game : MonoBehaviour
             //get Kristall
             i_animCrystal = scr_Perm.i_gems;
             bl_crystalAnim = true;
+            i_getCrystal = itemp_getCrystal;
             scr_Perm.i_gems += i_getCrystal;
 
             //aufrufen des Highscore
@@ -1028,7 +1029,5 @@ public class scr_Game : MonoBehaviour
             bl_crystalAnim = true;
             i_getCrystal = itemp_getCrystal*5;
             scr_Perm.i_gems += i_getCrystal;
-        
-        itemp_getCrystal = 0;
     }
 }

@@ -172,7 +172,10 @@ public class scr_Map : MonoBehaviour
     public void VideoUnLock()
     {
         Debug.Log("VideoUnLock");
-        index++;
+        if (index < allobjects.Length)
+        {
+            index++;
+        }
         VideoCallBack();
     }
 
@@ -190,6 +193,7 @@ public class scr_Map : MonoBehaviour
             }
         }
 
+        Check();
         scr_Perm.Save();
     }
 

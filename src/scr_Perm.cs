@@ -352,7 +352,17 @@ public class scr_Perm : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter ();
             FileStream file = File.Open (Application.persistentDataPath + "/data2.dat", FileMode.Open);
-            Data data = (Data)bf.Deserialize (file);
+            Data data;
+            try
+            {
+                data = (Data)bf.Deserialize (file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                // An unreadable save keeps the values as they are; the next Save writes it anew.
+                file.Close ();
+                return;
+            }
 
             i_level = data.i_level;
             scr_Game.i_best = data.i_best;

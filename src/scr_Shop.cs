@@ -380,9 +380,10 @@ public class scr_Shop : MonoBehaviour
             shopButton[i_selectedPage].GetComponent<Image>().sprite = spr_buy;
 
             // Both branches give the same look: HSVToRGB(0, 0, 1) is white, and the label moves to
-            // x 16 to make room for child 1.
+            // x 16 to make room for child 1. Enough gems also make the button interactable again.
             if (scr_Perm.i_gems >= cost)
             {
+                shopButton[i_selectedPage].GetComponent<Button>().interactable = true;
                 shopButton[i_selectedPage].transform.GetChild(0).GetComponent<Text>().color = Color.white;
                 shopButton[i_selectedPage].transform.GetChild(0).localPosition = new Vector3(16, shopButton[i_selectedPage].transform.GetChild(0).localPosition.y, 0);
                 shopButton[i_selectedPage].transform.GetChild(1).gameObject.SetActive(true);

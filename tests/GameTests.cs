@@ -244,6 +244,12 @@ public class GameTests : Play
         Assert.Equal(2, scr_Shop.i_selectedSkin);
         Assert.Equal(1, Count("Skin3(Clone)"));
         Assert.Null(Find("ShopRoot"));
+
+        //the button disabled for too few gems works again once there are enough
+        scr_Perm.i_gems = 800;
+        Do("click Shop", "click ShopButton(Clone)");
+        Assert.Equal(50, scr_Perm.i_gems);
+        Assert.Contains(2, scr_Shop.skins);
     }
 
     [Fact]
@@ -277,5 +283,16 @@ public class GameTests : Play
         Assert.Equal("麦克斯", Text("Cost"));
         Assert.True(scr_Map.max);
         Assert.False(Get<Button>("Buy").interactable);
+
+        //the video unlocks the last one as Buy does, and none past it
+        Do("click Back", "frames 1");
+        scr_Map.index = 4;
+        scr_Map.max = false;
+        Do("click Map", "frames 1", "click Video");
+        Assert.Equal("麦克斯", Text("Cost"));
+        Assert.True(scr_Map.max);
+        Do("click Video", "click Buy");
+        Assert.Equal(5, scr_Map.index);
+        Assert.Equal(100, scr_Perm.i_gems);
     }
 }

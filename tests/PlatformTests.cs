@@ -213,6 +213,15 @@ public class PlatformTests : Play
         Assert.Contains("OnIconClicked(1)", activity.calls);
         Assert.InRange(Get<Image>("Icon02").sprite.texture.width, 7, 8);
 
+        //two or three icons: the top row shows the first two
+        fresh();
+        activity.answers["GetIconCount"] = 3;
+        icons.OpenIcons();
+        activity.calls.Clear();
+        Do("click Icon05");
+        Assert.Equal(2, Get<Image>("Icon06").sprite.texture.width);
+        Assert.Contains("OnIconClicked(0)", activity.calls);
+
         foreach (var (count, top, bottom) in new[] { (1, false, false), (3, true, false), (5, false, true) })
         {
             activity.answers["GetIconCount"] = count;
