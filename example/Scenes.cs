@@ -33,8 +33,8 @@ public static class Scenes
 
         Obj("EventSystem").AddComponent<EventSystem>();
         Obj("ADManager").AddComponent<ADManager>();
-        SoundManager_IXBEDOR soundManager = Obj("SoundManager").AddComponent<SoundManager_IXBEDOR>();
-        soundManager.sounds_IXBEDOR = new[] { new Sound_IXBEDOR { name = "BGM", clip = Blank<AudioClip>(0), volume = 1, pitch = 1, loop = true } };
+        SoundManager soundManager = Obj("SoundManager").AddComponent<SoundManager>();
+        soundManager.sounds = new[] { new Sound { name = "BGM", clip = Blank<AudioClip>(0), volume = 1, pitch = 1, loop = true } };
         GameObject icons = Ui("IconManager", null);
         icons.AddComponent<IconManager>();
         Transform bottom = Ui("bottomIcons", icons.transform).transform, top = Ui("topIcons", icons.transform).transform;

@@ -25,7 +25,7 @@ public class GameTests : Play
         Assert.NotNull(Find("Gems"));
         Assert.NotNull(Find("Mark"));
         Assert.Equal(game.spr_VibOn, game.img_Vib.sprite);
-        Assert.True(SoundManager_IXBEDOR._soundManager.sounds_IXBEDOR[0].source.isPlaying);
+        Assert.True(SoundManager._soundManager.sounds[0].source.isPlaying);
         Assert.True(scr_Perm.accept);
         Do("tap 360");
         Assert.Contains("AdsControl: banner", log.ToString());

@@ -258,8 +258,8 @@ public class PlatformTests : Play
     public void J16_SoundsPlayByName ()
     {
         Start(gems: 30);
-        SoundManager_IXBEDOR manager = SoundManager_IXBEDOR._soundManager;
-        AudioSource bgm = manager.sounds_IXBEDOR[0].source;
+        SoundManager manager = SoundManager._soundManager;
+        AudioSource bgm = manager.sounds[0].source;
         Assert.True(bgm.isPlaying);
         Assert.True(bgm.loop);
         manager.stop("BGM");

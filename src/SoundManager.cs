@@ -1,5 +1,5 @@
 /*
- * Keeps one sound manager alive across scenes and gives each configured Sound_IXBEDOR its own
+ * Keeps one sound manager alive across scenes and gives each configured Sound its own
  * AudioSource, built from its clip, volume, pitch and loop settings. It then starts the sound
  * named BGM. play and stop look sounds up by name.
  */
@@ -7,7 +7,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class Sound_IXBEDOR
+public class Sound
 {
     public string name;
     public AudioClip clip;
@@ -21,13 +21,13 @@ public class Sound_IXBEDOR
 
 }
 
-public class SoundManager_IXBEDOR : MonoBehaviour
+public class SoundManager : MonoBehaviour
 {
-    public Sound_IXBEDOR[] sounds_IXBEDOR;
+    public Sound[] sounds;
     /// <summary>
     /// The first instance to wake becomes the shared instance; later ones destroy their GameObject.
     /// </summary>
-    public static SoundManager_IXBEDOR _soundManager;
+    public static SoundManager _soundManager;
 
     private void Awake()
     {
@@ -43,7 +43,7 @@ public class SoundManager_IXBEDOR : MonoBehaviour
 
         DontDestroyOnLoad(gameObject);
 
-        foreach (Sound_IXBEDOR Sound in sounds_IXBEDOR)
+        foreach (Sound Sound in sounds)
         {
             Sound.source = gameObject.AddComponent<AudioSource>();
             Sound.source.clip = Sound.clip;
@@ -60,12 +60,12 @@ public class SoundManager_IXBEDOR : MonoBehaviour
         Debug.Log("11111111play"+ name);
 
         // Array.Find returns the first match, or null when no name matches, which throws here.
-        Array.Find(sounds_IXBEDOR, Sound => Sound.name == name).source.Play();
+        Array.Find(sounds, Sound => Sound.name == name).source.Play();
     }
     public void stop(string name)
     {
 
-        Array.Find(sounds_IXBEDOR, Sound => Sound.name == name).source.Stop();
+        Array.Find(sounds, Sound => Sound.name == name).source.Stop();
     }
 
     public static void PlayBtn()
