@@ -65,7 +65,7 @@ public class ADManager : MonoBehaviour
                     // The prefab must exist under a Resources folder with this exact name; the
                     // instance is not kept here, because the panel closes itself through
                     // ExitPanelUI.
-                    GameObject exitPan = Instantiate(Resources.Load<GameObject>("ExitPanel")) as GameObject;
+                    Instantiate(Resources.Load<GameObject>("ExitPanel"));
                     ADManager.Instance.OpenAd("exit_game");
                 }
             }

@@ -711,11 +711,11 @@ public class scr_Game : MonoBehaviour
                 }
                 else if (SpawnHouse() == 1 || SpawnHouse() == 2)
                 {
-                    tr_temp =Instantiate(pref_endHouse[Random.Range(0, pref_endHouse.Length)].transform).transform;
+                    tr_temp =Instantiate(pref_endHouse[Random.Range(0, pref_endHouse.Length)].transform);
                 }
                 else if (SpawnForest()!=0)
                 {
-                    tr_temp = Instantiate(pref_endForest[Random.Range(0, pref_endForest.Length)].transform).transform;
+                    tr_temp = Instantiate(pref_endForest[Random.Range(0, pref_endForest.Length)].transform);
                 }
                 if (i == 0)
                 {

@@ -194,8 +194,7 @@ public class scr_Shop : MonoBehaviour
             shopButton[i].SetActive(false);
 
             Button temp = shopButton[i].GetComponent<Button>();
-            tempBtn = temp;
-            skinObjs[i] = shopButton[i].GetComponent<Button>();
+            skinObjs[i] = temp;
             // Copies the loop index so each delegate keeps its own page number instead of the
             // final value of i.
             int t = i;
@@ -208,7 +207,7 @@ public class scr_Shop : MonoBehaviour
 
             if (!isRebirthAdReady)
             {
-                shopButton[i].transform.Find("Button").GetComponent<Button>().gameObject.SetActive(false);
+                shopButton[i].transform.Find("Button").gameObject.SetActive(false);
             }
 
 
@@ -218,7 +217,7 @@ public class scr_Shop : MonoBehaviour
 
             skinsImPlayer[i] = Instantiate(pref_skins[i]);
             skinsImPlayer[i].transform.SetParent(tr_player, false);
-            skinsImPlayer[i].transform.localPosition = new Vector3(0, 0, 0) / 150.0f;
+            skinsImPlayer[i].transform.localPosition = Vector3.zero;
             skinsImPlayer[i].transform.localEulerAngles = new Vector3(0, -180, 0);
             skinsImPlayer[i].transform.localScale = new Vector3(1, 1, 1);
             skinsImPlayer[i].SetActive(false);
@@ -348,7 +347,7 @@ public class scr_Shop : MonoBehaviour
             if (!Bought(index))
             {
                 Debug.Log("buzhu1111");
-                btn.GetComponent<Button>().interactable = false;
+                btn.interactable = false;
             }
 
         }
@@ -456,7 +455,4 @@ public class scr_Shop : MonoBehaviour
     /// when paging; it has room for 15 entries.
     /// </summary>
     Button[] skinObjs = new Button[15];
-
-
-    Button tempBtn;
 }
