@@ -1,5 +1,5 @@
 /*
- * The game scene's jobs (J1-J9), played through the example host as the player would.
+ * The game scene's jobs, played through the example host as the player would.
  */
 using System.IO;
 using System.Linq;
@@ -10,7 +10,7 @@ using Xunit;
 public class GameTests : Play
 {
     [Fact]
-    public void J1_StartBuildsTheLevel ()
+    public void StartBuildsTheLevel ()
     {
         Start(level: 5, gems: 30);
         scr_Game game = Get<scr_Game>("Game");
@@ -38,7 +38,7 @@ public class GameTests : Play
     [InlineData(35, 5, "House(Clone)", 5, "EndHouse(Clone)")]
     [InlineData(65, 5, "House(Clone)", 10, "EndHouse(Clone)")]
     [InlineData(95, 5, "Forest(Clone)", 10, "EndForest(Clone)")]
-    public void J1_LevelSetsStagesAndSurroundings (int level, int stages, string side, int sides, string end)
+    public void LevelSetsStagesAndSurroundings (int level, int stages, string side, int sides, string end)
     {
         Start(level: level);
         Assert.Equal(stages, Count("Stage(Clone)"));
@@ -47,7 +47,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J2_TapStartsOnceAcceptedAndDragSteersWithinTheRoad ()
+    public void TapStartsOnceAcceptedAndDragSteersWithinTheRoad ()
     {
         Start();
         scr_Perm.accept = false;
@@ -65,7 +65,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J3_StopAndCupClearTheStage ()
+    public void StopAndCupClearTheStage ()
     {
         Start();
         Do("tap 360", "release", "frames 200", "touch Player Stop");
@@ -88,7 +88,7 @@ public class GameTests : Play
     [InlineData(20, true)]
     [InlineData(10, true)]
     [InlineData(9, false)]
-    public void J3_HalfTheBallsClearAndAllArePerfect (int balls, bool cleared)
+    public void HalfTheBallsClearAndAllArePerfect (int balls, bool cleared)
     {
         Start();
         ADManager.isAdReady = false;
@@ -103,7 +103,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J3_BonusLineClearsWithoutBalls ()
+    public void BonusLineClearsWithoutBalls ()
     {
         Start(level: 4);
         Assert.True(scr_Game.scr_cup[3].bl_bonusLine);
@@ -118,7 +118,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J4_LastStageWinsTheLevel ()
+    public void LastStageWinsTheLevel ()
     {
         Start();
         Do("tap 360", "release");
@@ -143,7 +143,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J5_TooFewBallsOfferOneReviveThatClearsTheStage ()
+    public void TooFewBallsOfferOneReviveThatClearsTheStage ()
     {
         Start(level: 2);
         Do("tap 360", "release");
@@ -159,7 +159,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J5_ReviveRunsOutAfterThreeSeconds ()
+    public void ReviveRunsOutAfterThreeSeconds ()
     {
         Start();
         Do("tap 360", "release");
@@ -172,7 +172,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J5_WithoutAnAdTheLevelFailsAndRestartReplaysIt ()
+    public void WithoutAnAdTheLevelFailsAndRestartReplaysIt ()
     {
         Start(level: 3);
         ADManager.isAdReady = false;
@@ -190,7 +190,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J6_GemsButtonAddsFiveTimesTheAward ()
+    public void GemsButtonAddsFiveTimesTheAward ()
     {
         Start(level: 2, gems: 10);
         int award = int.Parse(Get<scr_Game>("Game").txt_endCrystal.text.Substring(1));
@@ -200,7 +200,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J7_VibrateToggleIsSavedAndGatesTheStageShake ()
+    public void VibrateToggleIsSavedAndGatesTheStageShake ()
     {
         Start(platform: RuntimePlatform.Android);
         Do("tap 360", "release");
@@ -221,7 +221,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J8_ShopPagesBuysEquipsAndUnlocksByAd ()
+    public void ShopPagesBuysEquipsAndUnlocksByAd ()
     {
         Start(gems: 800);
         Do("click Shop");
@@ -253,7 +253,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J9_MapBuysDecorationsAndGoesBack ()
+    public void MapBuysDecorationsAndGoesBack ()
     {
         Start(gems: 130);
         Assert.NotNull(Find("Mark"));
@@ -275,7 +275,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void J9_LastDecorationShowsMax ()
+    public void LastDecorationShowsMax ()
     {
         Start(gems: 400);
         scr_Map.index = 4;

@@ -1,5 +1,5 @@
 /*
- * Saving, ads, the native bridges, exit, icons, sounds, effects and privacy (J10-J18), through the
+ * Saving, ads, the native bridges, exit, icons, sounds, effects and privacy, through the
  * classes as scene 0 joins them.
  */
 using System;
@@ -14,7 +14,7 @@ using Xunit;
 public class PlatformTests : Play
 {
     [Fact]
-    public void J10_ProgressComesBackOnASecondStart ()
+    public void ProgressComesBackOnASecondStart ()
     {
         Start();
         scr_Perm.i_level = 7;
@@ -44,7 +44,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J11_EscapeOpensOneExitPanelThatRestoresTime ()
+    public void EscapeOpensOneExitPanelThatRestoresTime ()
     {
         Start();
         Do("key Escape", "key Escape");
@@ -57,7 +57,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J11_AndroidExitIsNativeOrThePanelsYes ()
+    public void AndroidExitIsNativeOrThePanelsYes ()
     {
         Start(platform: RuntimePlatform.Android);
         activity.answers["isSupportExit"] = true;
@@ -77,7 +77,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J12_AdRequestsOffDeviceDispatchBySwitchesAndMuteByList ()
+    public void AdRequestsOffDeviceDispatchBySwitchesAndMuteByList ()
     {
         Start();
         var heard = new List<string>();
@@ -107,7 +107,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J13_AndroidCallsReachTheActivityAndItsCallbacksTheGame ()
+    public void AndroidCallsReachTheActivityAndItsCallbacksTheGame ()
     {
         Start(platform: RuntimePlatform.Android);
         activity.calls.Clear();
@@ -156,7 +156,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J13_WithoutAnActivityNothingIsCalled ()
+    public void WithoutAnActivityNothingIsCalled ()
     {
         Start();
         FieldInfo current = typeof(AndroidManager).GetField("m_curActivity", BindingFlags.NonPublic | BindingFlags.Static);
@@ -170,7 +170,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J14_IconsShowFetchedImagesAndSwapOnClick ()
+    public void IconsShowFetchedImagesAndSwapOnClick ()
     {
         Start(platform: RuntimePlatform.Android);
         string dir = Application.persistentDataPath;
@@ -244,7 +244,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J15_IosRoutesToTheNativeFunctions ()
+    public void IosRoutesToTheNativeFunctions ()
     {
         Start();
         activity.calls.Clear();
@@ -255,7 +255,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J16_SoundsPlayByName ()
+    public void SoundsPlayByName ()
     {
         Start(gems: 30);
         SoundManager manager = SoundManager._soundManager;
@@ -273,7 +273,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J17_UiEffectsScaleInAndOut ()
+    public void UiEffectsScaleInAndOut ()
     {
         Start();
         scr_Game game = Get<scr_Game>("Game");
@@ -300,7 +300,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J17_WorldEffectsSweepPullAndShine ()
+    public void WorldEffectsSweepPullAndShine ()
     {
         Start(level: 15);
         GameObject wall = Find("Enemy1");
@@ -327,7 +327,7 @@ public class PlatformTests : Play
     }
 
     [Fact]
-    public void J18_StartAcceptsAndSaves ()
+    public void StartAcceptsAndSaves ()
     {
         Start();
         Assert.True(scr_Perm.accept);

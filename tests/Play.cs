@@ -24,6 +24,7 @@ public abstract class Play : IDisposable
         Engine.errors.Clear();
         UnityEngine.Random.InitState(1);
         Time.timeScale = 1;
+        Input.SetMouse(Vector3.zero, false);
         Application.platform = platform;
         ADManager.isAdReady = ADManager.isAdOpen = true;
         ADManager.isExistExitPanel = false;
